@@ -41,10 +41,10 @@ namespace DormeFen
             string[] lines = text.Split(new string[] { "\n", "\r\n" }, StringSplitOptions.None);
             for (int i = 0; i < lines.Length; i++)
             {
-                // An empty line ends the script; later lines are not read.
+                // An empty line is skipped; the lines after it are read.
                 if (lines[i] == "")
                 {
-                    break;
+                    continue;
                 } 
                 if (lines[i].Contains("{"))
                 {
@@ -284,9 +284,11 @@ namespace DormeFen
                             {
                                 break;
                             }
+                            // The block ends at the first end marker after its opakuj marker.
                             if (commands[j].Split(':')[0] == "opakuj" && commands[j].Split(':')[1] == "konec")
                             {
                                 last = j;
+                                break;
                             }
                         }
                         for (int j = 0; j < Convert.ToInt32(code[1]); j++)
