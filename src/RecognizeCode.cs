@@ -69,11 +69,18 @@ namespace DormeFen
             if (isVariable(code))
             {
                 string[] items = code.Split('=');
-                // Drops the leading '%', so "%a = 5" stores a = 5. A repeated name makes Add throw
-                // and a non-integer value makes Convert throw; neither is caught here.
-                string variable = items[0].Trim().Substring(1);
-                int value_ = Convert.ToInt32(items[1].Trim());
-                variables.Add(variable, value_);
+                // Drops the leading '%', so "%a = 5" stores a = 5. A repeated name or a non-integer
+                // value rejects the line.
+                try
+                {
+                    string variable = items[0].Trim().Substring(1);
+                    int value_ = Convert.ToInt32(items[1].Trim());
+                    variables.Add(variable, value_);
+                }
+                catch (Exception)
+                {
+                    return true;
+                }
             }
             else if (code.Contains("posun(") && code.Contains(")"))
             {

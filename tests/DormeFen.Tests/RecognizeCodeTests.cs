@@ -21,6 +21,8 @@ namespace DormeFen.Tests
         [InlineData("vpravo(abc)", "1:1")]
         [InlineData("opakuj(2){\nopakuj(3){\nposun(5)\n}", "1:2")]
         [InlineData("posun(5)\nopakuj(2){\nposun(5)", "1:2")]
+        [InlineData("%a = 5\n%a = 6", "1:2")]
+        [InlineData("%a = x", "1:1")]
         public void Recognize_RejectsBadLine(string script, string expected)
         {
             Assert.Equal(expected, RecognizeCode.Recognize(script));
