@@ -283,8 +283,9 @@ namespace DormeFen
                         this.zelva_canvas.Height = point.Y + 10.0;
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show("Při spuštění kódu došlo k chybě.\n" + ex.Message, this.Title, MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
                 this.running = false;
             }
@@ -466,10 +467,22 @@ namespace DormeFen
             if (File.Exists(this.dataFile))
             {
                 StreamReader streamReader = new StreamReader(this.dataFile);
-                // The file is decrypted with the same key used by btnSave_Click; both must change
-                // together or older saves can no longer be read.
-                string text = Encryption.DecryptString(streamReader.ReadToEnd(), "ENCRYPTION_KEY_PLACEHOLDER");
-                streamReader.Close();
+                string text;
+                try
+                {
+                    // The file is decrypted with the same key used by btnSave_Click; both must change
+                    // together or older saves can no longer be read.
+                    text = Encryption.DecryptString(streamReader.ReadToEnd(), "ENCRYPTION_KEY_PLACEHOLDER");
+                }
+                catch (Exception)
+                {
+                    MessageBox.Show("Uložený kód je poškozený a nelze ho načíst.", this.Title, MessageBoxButton.OK, MessageBoxImage.Hand);
+                    return;
+                }
+                finally
+                {
+                    streamReader.Close();
+                }
                 // The overwrite question appears only when the saved code differs from the editor;
                 // identical text is reassigned without asking.
                 if (this.box.Text != text)
