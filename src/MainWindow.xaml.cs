@@ -26,7 +26,7 @@ namespace DormeFen
 
         private Turtle zelva;
 
-        private WindowResizer ob;
+        private WindowResizer windowResizer;
 
         [DllImport("user32.dll")]
         public static extern int SendMessage(IntPtr hWnd, int Msg, int wParam, int lParam);
@@ -59,7 +59,7 @@ namespace DormeFen
             this.box.MaxLines = 2000;
 
 
-            this.ob = new WindowResizer(this);
+            this.windowResizer = new WindowResizer(this);
 
             CreateZelva();
 
@@ -105,22 +105,22 @@ namespace DormeFen
 
         private void DisplayResizeCursor(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            this.ob.displayResizeCursor(sender);
+            this.windowResizer.displayResizeCursor(sender);
         }
 
         private void ResetCursor(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            this.ob.resetCursor();
+            this.windowResizer.resetCursor();
         }
 
         private void Resize(object sender, MouseButtonEventArgs e)
         {
-            this.ob.resizeWindow(sender);
+            this.windowResizer.resizeWindow(sender);
         }
 
         private void Drag(object sender, MouseButtonEventArgs e)
         {
-            this.ob.dragWindow();
+            this.windowResizer.dragWindow();
         }
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
