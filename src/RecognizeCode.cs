@@ -74,8 +74,8 @@ namespace DormeFen
                 try
                 {
                     string variable = items[0].Trim().Substring(1);
-                    int value_ = Convert.ToInt32(items[1].Trim());
-                    variables.Add(variable, value_);
+                    int value = Convert.ToInt32(items[1].Trim());
+                    variables.Add(variable, value);
                 }
                 catch (Exception)
                 {
@@ -84,14 +84,14 @@ namespace DormeFen
             }
             else if (code.Contains("posun(") && code.Contains(")"))
             {
-                string value_ = code.Split('(')[1].Split(')')[0].Trim();
+                string value = code.Split('(')[1].Split(')')[0].Trim();
                 // A '%' value is replaced by the variable's number; an unknown name fails the
                 // lookup and rejects the line.
-                if (value_.Contains('%'))
+                if (value.Contains('%'))
                 {
                     try
                     {
-                        value_ = variables[value_.Replace('%', ' ').Trim()].ToString();
+                        value = variables[value.Replace('%', ' ').Trim()].ToString();
                     }
                     catch (Exception)
                     {
@@ -104,7 +104,7 @@ namespace DormeFen
                     {
                         // Only validates the literal; the text is stored unchanged and parsed
                         // again in DoCode by the same current-culture rules.
-                        Convert.ToDouble(value_);
+                        Convert.ToDouble(value);
                     }
                     catch (Exception)
                     {
@@ -113,21 +113,21 @@ namespace DormeFen
                 }
                 if (opakuj)
                 {
-                    opakujList.Add("posun:" + value_);
+                    opakujList.Add("posun:" + value);
                 }
                 else
                 {
-                    commands.Add("posun:" + value_);
+                    commands.Add("posun:" + value);
                 }
             }
             else if (code.Contains("vlevo(") && code.Contains(")"))
             {
-                string value_ = code.Split('(')[1].Split(')')[0].Trim();
-                if (value_.Contains('%'))
+                string value = code.Split('(')[1].Split(')')[0].Trim();
+                if (value.Contains('%'))
                 {
                     try
                     {
-                        value_ = variables[value_.Replace('%', ' ').Trim()].ToString();
+                        value = variables[value.Replace('%', ' ').Trim()].ToString();
                     }
                     catch (Exception)
                     {
@@ -138,7 +138,7 @@ namespace DormeFen
                 {
                     try
                     {
-                        Convert.ToDouble(value_);
+                        Convert.ToDouble(value);
                     }
                     catch (Exception)
                     {
@@ -147,21 +147,21 @@ namespace DormeFen
                 }
                 if (opakuj)
                 {
-                    opakujList.Add("vlevo:" + value_);
+                    opakujList.Add("vlevo:" + value);
                 }
                 else
                 {
-                    commands.Add("vlevo:" + value_);
+                    commands.Add("vlevo:" + value);
                 }
             }
             else if (code.Contains("vpravo(") && code.Contains(")"))
             {
-                string value_ = code.Split('(')[1].Split(')')[0].Trim();
-                if (value_.Contains('%'))
+                string value = code.Split('(')[1].Split(')')[0].Trim();
+                if (value.Contains('%'))
                 {
                     try
                     {
-                        value_ = variables[value_.Replace('%', ' ').Trim()].ToString();
+                        value = variables[value.Replace('%', ' ').Trim()].ToString();
                     }
                     catch (Exception)
                     {
@@ -172,7 +172,7 @@ namespace DormeFen
                 {
                     try
                     {
-                        Convert.ToDouble(value_);
+                        Convert.ToDouble(value);
                     }
                     catch (Exception)
                     {
@@ -181,11 +181,11 @@ namespace DormeFen
                 }
                 if (opakuj)
                 {
-                    opakujList.Add("vpravo:" + value_);
+                    opakujList.Add("vpravo:" + value);
                 }
                 else
                 {
-                    commands.Add("vpravo:" + value_);
+                    commands.Add("vpravo:" + value);
                 }
             }
             else if (code.Contains('}'))
@@ -207,12 +207,12 @@ namespace DormeFen
                 {
                     return true;
                 }
-                string _count = code.Split('(')[1].Split(')')[0].Trim();
-                if (_count.Contains('%'))
+                string count = code.Split('(')[1].Split(')')[0].Trim();
+                if (count.Contains('%'))
                 {
                     try
                     {
-                        _count = variables[_count.Replace('%', ' ').Trim()].ToString();
+                        count = variables[count.Replace('%', ' ').Trim()].ToString();
                     }
                     catch (Exception)
                     {
@@ -223,7 +223,7 @@ namespace DormeFen
                 {
                     try
                     {
-                        Convert.ToInt32(_count);
+                        Convert.ToInt32(count);
                     }
                     catch (Exception)
                     {
@@ -233,9 +233,7 @@ namespace DormeFen
                 // Stores one less than the count because DoWork replays the body that many times
                 // and the main loop then walks through it once more: opakuj(3) stores 2, giving 2
                 // + 1 = 3 runs.
-                int val = Convert.ToInt32(_count) - 1;
-                _count = val.ToString();
-                commands.Add("opakuj:" + _count);
+                commands.Add("opakuj:" + (Convert.ToInt32(count) - 1));
 				opakuj = true;
             }
             else if (code.Contains("nekresli(") && code.Contains(")"))
