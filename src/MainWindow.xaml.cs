@@ -1,11 +1,8 @@
-using Microsoft.Win32;
 using BelviDex;
 using System;
 using System.ComponentModel;
-using System.Drawing.Printing;
 using System.IO;
 using System.Net;
-using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Input;
